@@ -1,0 +1,10 @@
+namespace MonoGridView.Base
+{
+    /// <summary>
+    /// Item shown in a grid cell.
+    /// </summary>
+    public interface IGridContent
+    {
+        string Filepath { get; set; }
+    }
+}

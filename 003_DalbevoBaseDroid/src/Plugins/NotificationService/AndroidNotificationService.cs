@@ -1,0 +1,108 @@
+using Android.App;
+using Android.Content;
+using Dalbevo.Base.Droid.Plugins.NotificationService.Base;
+using Dalbevo.Base.Droid.Plugins.NotificationService.DB;
+using Dalbevo.Base.Infrastructure.Config;
+using Dalbevo.Base.Infrastructure.Plugins;
+using Plugin.CurrentActivity;
+
+namespace Dalbevo.Base.Droid.Plugins.NotificationService
+{
+    /// <inheritdoc cref="INotificationService"/>
+    public class AndroidNotificationService : INotificationService
+
+    {
+        /// <summary>
+        /// Created on first use with a Context, then reused whatever context later calls pass.
+        /// </summary>
+        private GcmDatabaseHelper _dbhelper;
+
+        protected Activity CurrentActivity => CrossCurrentActivity.Current.Activity;
+
+        public string CurrentPnsHandle { get; private set; }
+
+        public System.Action<string> OnPnsHandleChanged { get; set; }
+
+        /// <inheritdoc />
+        public bool Open()
+        {
+            try
+            {
+                // These checks throw if the device or manifest can't use push. The error is
+                // reported and false returned without registering.
+                GcmClient.CheckDevice(CurrentActivity);
+                GcmClient.CheckManifest(CurrentActivity);
+                GcmClient.Register(CurrentActivity, ClientConfig.Current.AndroidPushSenderIds);
+                return true;
+            }
+            catch (System.Exception ex)
+            {
+                Tracer.Current.Report(ex, $"AndroidNotificationService.OpenRegistration failed: {ex.Message}");
+            }
+
+            return false;
+        }
+
+        /// <inheritdoc />
+        public bool Close()
+        {
+            GcmClient.UnRegister(CurrentActivity);
+            return true;
+        }
+
+        /// <inheritdoc />
+        public string GetPnsHandle()
+        {
+            // Also refreshes CurrentPnsHandle from the stored registration id.
+            CurrentPnsHandle = GcmClient.GetRegistrationId(CurrentActivity);
+            return CurrentPnsHandle;
+        }
+
+        public void ChangePnsHandle(string pnshandle)
+        {
+            // The same handle is ignored, so listeners hear only changes. While the current handle
+            // is null, every call notifies, even one with null.
+            if (CurrentPnsHandle != null && CurrentPnsHandle.Equals(pnshandle))
+            {
+                return;
+            }
+
+            CurrentPnsHandle = pnshandle;
+            OnPnsHandleChanged?.Invoke(CurrentPnsHandle);
+        }
+
+        public void SaveNotification(string title, string message, string uri, Context context = null)
+        {
+            GetDbHelper(context).Insert(new GcmNotificationRow { Title = title, Message = message, Url = uri });
+        }
+
+        public GcmNotificationRow[] GetNotifications(Context context = null)
+        {
+            return GetDbHelper(context).GetAll();
+        }
+
+        public void ClearNotifications(object value = null)
+        {
+            GetDbHelper(value).RemoveAll();
+        }
+
+        /// <summary>
+        /// value is used only when it is a Context and no helper exists yet; otherwise the cached
+        /// helper, or null, is returned.
+        /// </summary>
+        private GcmDatabaseHelper GetDbHelper(object context = null)
+        {
+            if (context == null)
+            {
+                context = CurrentActivity;
+            }
+
+            if (_dbhelper == null && context is Context)
+            {
+                _dbhelper = new GcmDatabaseHelper((Context)context);
+            }
+
+            return _dbhelper;
+        }
+    }
+}

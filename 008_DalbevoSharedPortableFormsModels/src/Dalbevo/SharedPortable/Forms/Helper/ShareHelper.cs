@@ -1,0 +1,58 @@
+using System.Text.RegularExpressions;
+
+namespace Dalbevo.SharedPortable.Forms.Helper
+{
+    public static class ShareHelper
+    {
+        /// <summary>
+        /// Returns the six-character pin after "go/" or "gl/", or an empty string for null, empty
+        /// or unmatched input.
+        /// </summary>
+        public static string GetJoinPin(string url)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                return "";
+            }
+
+            // The go/ pattern is tried first; an empty string comes back when nothing follows the
+            // marker or the captured text is not exactly six characters, and in that case the gl/
+            // pattern is never consulted.
+            var match = new Regex(DalbevoShortenerRegex).Match(url);
+            // A failed match still reports its capture group, so this test passes even without a
+            // match; the length check then rejects the empty value.
+            if (match.Groups.Count > 1)
+            {
+                var pin = match.Groups[1].Value;
+                if (pin.Length != GoogleShortenerPinLength)
+                    return "";
+
+                return pin;
+            }
+            match = new Regex(GoolgeShortenerRegex).Match(url);
+            if (match.Groups.Count > 1)
+            {
+                var pin = match.Groups[1].Value;
+                if (pin.Length != GoogleShortenerPinLength)
+                    return "";
+
+                return pin;
+            }
+
+            return "";
+        }
+
+        /// <summary>
+        /// Both patterns capture everything to the end of the URL, so a trailing slash or query
+        /// makes the pin too long.
+        /// </summary>
+        public const int GoogleShortenerPinLength = 6;
+
+        /// <summary>
+        /// http://go/123abc
+        /// </summary>
+        public const string DalbevoShortenerRegex = "go/(.*)";
+        /// http://gl/123abc
+        public const string GoolgeShortenerRegex = "gl/(.*)";
+    }
+}

@@ -9,7 +9,9 @@ namespace MonoGridView.Base
     public enum ViewMode
     {
         View,
-        Select
+        Select,
+        SelectSingle,
+        SelectMultiple
     }
 
 	/// <summary>

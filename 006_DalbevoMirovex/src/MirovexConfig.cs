@@ -55,7 +55,7 @@ namespace Dalbevo.Mirovex
 
         public bool ShowRateReminder { get { return true; } }
 
-        public bool EnableAzureMobileEngagement { get { return false; } }
+        public bool EnableMobileEngagement { get { return false; } }
 
 
         public bool ShowTutorialAtStart { get { return true; } }

@@ -13,7 +13,6 @@ using Android.Net;
 using Android.OS;
 using Android.Provider;
 using Dalbevo.Base.Infrastructure.Plugins;
-using Dalbevo.SharedPortable.Utils;
 using Plugin.CurrentActivity;
 using Java.Util.Zip;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using Dalbevo.SharedPortable.Forms.Resources;
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;

@@ -40,6 +40,18 @@ namespace Dalbevo.SharedPortable.Forms.Models.Notification
         SystemAdminMessage,
         AlbumAccessRequested,
         AlbumAccessAccepted,
-        AlbumAccessDeclined
+        AlbumAccessDeclined,
+        Unknown,
+        ItemsUploaded,
+        ImagesUploaded,
+        UploadsForImageRequest,
+        ImagesChanged,
+        ImagesAdded,
+        ImagesDeleted,
+        ImageUserDataChanged,
+        ImagesRelocated,
+        DownloadInformation,
+        ImagesAssigned,
+        ImageReviewRequest
     }
 }

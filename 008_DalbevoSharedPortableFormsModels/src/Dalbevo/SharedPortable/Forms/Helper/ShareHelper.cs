@@ -15,13 +15,10 @@ namespace Dalbevo.SharedPortable.Forms.Helper
                 return "";
             }
 
-            // The go/ pattern is tried first; an empty string comes back when nothing follows the
-            // marker or the captured text is not exactly six characters, and in that case the gl/
-            // pattern is never consulted.
+            // The go/ pattern is tried first; when it matches, a captured text that is not exactly
+            // six characters gives an empty string. Only when it does not match is gl/ tried.
             var match = new Regex(DalbevoShortenerRegex).Match(url);
-            // A failed match still reports its capture group, so this test passes even without a
-            // match; the length check then rejects the empty value.
-            if (match.Groups.Count > 1)
+            if (match.Success)
             {
                 var pin = match.Groups[1].Value;
                 if (pin.Length != GoogleShortenerPinLength)
@@ -30,7 +27,7 @@ namespace Dalbevo.SharedPortable.Forms.Helper
                 return pin;
             }
             match = new Regex(GoolgeShortenerRegex).Match(url);
-            if (match.Groups.Count > 1)
+            if (match.Success)
             {
                 var pin = match.Groups[1].Value;
                 if (pin.Length != GoogleShortenerPinLength)

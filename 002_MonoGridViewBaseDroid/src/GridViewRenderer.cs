@@ -6,6 +6,8 @@ using Android.Util;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(MonoGridView.Base.ImageGridView), typeof(MonoGridView.Base.Droid.GridViewRenderer))]
+
 namespace MonoGridView.Base.Droid
 {
     /// <summary>

@@ -15,6 +15,7 @@ using MonoGridView.Base.Droid;
 using Xamarin.Forms.Platform.Android;
 using Dalbevo.SharedPortable.Forms.Models.Notification;
 using FFImageLoading.Forms.Droid;
+using Plugin.CurrentActivity;
 using Uri = Android.Net.Uri;
 
 namespace Dalbevo.Base.Droid
@@ -26,6 +27,14 @@ namespace Dalbevo.Base.Droid
             base.OnCreate(bundle);
 
             Xamarin.Forms.Forms.Init(this, bundle);
+
+            CrossCurrentActivity.Current.Init(this, bundle);
+            Tracer.Current = new Plugins.AndroidTracer();
+            ToolBox.Current = new Plugins.AndroidToolbox();
+            FileSystem.Current = new Plugins.AndroidFileSystem();
+            LocalMediaLibrary.Current = new Plugins.AndroidLocalMediaLibrary();
+            NotificationService.Current = new Plugins.NotificationService.AndroidNotificationService();
+            Tracer.Current.Attach();
 
             CachedImageRenderer.Init(false);
 

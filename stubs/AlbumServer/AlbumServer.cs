@@ -1,6 +1,7 @@
 // Stand-in of the album server: HTTP on 127.0.0.1 that stores each picture it receives in a
 // folder (POST /pictures?name=NAME) and answers with what it stored; GET /pictures/NAME gives it back.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -32,6 +33,9 @@ namespace AlbumServer
 
         public string Address { get; }
 
+        /// <summary>The names stored, in the order they arrived.</summary>
+        public ConcurrentQueue<string> Stored { get; } = new ConcurrentQueue<string>();
+
         public static void Main(string[] args)
         {
             using (var server = new AlbumServer(args.Length > 0 ? args[0] : "album-server", args.Length > 1 ? int.Parse(args[1]) : 5080))
@@ -55,6 +59,7 @@ namespace AlbumServer
                 {
                     using (var stream = File.Create(file))
                         await request.InputStream.CopyToAsync(stream);
+                    Stored.Enqueue(name);
                     var answer = JsonSerializer.SerializeToUtf8Bytes(new { name, size = new FileInfo(file).Length });
                     response.ContentType = "application/json";
                     await response.OutputStream.WriteAsync(answer, 0, answer.Length);

@@ -17,8 +17,8 @@ namespace Dalbevo.Base.Droid.Plugins
     {
         private CancellationTokenSource _cts;
         /// <summary>
-        /// Set only from the worker task, so a start command that arrives while work is running
-        /// does not launch a second run.
+        /// Set when a run is launched and cleared by the worker task when it ends, so a start
+        /// command that arrives while work is running does not launch a second run.
         /// </summary>
         private bool _isrunning;
 
@@ -41,6 +41,7 @@ namespace Dalbevo.Base.Droid.Plugins
             }
 
             _cts = new CancellationTokenSource();
+            _isrunning = true;
 
             // Work runs off the main thread; only OperationCanceledException is swallowed, and any
             // other exception is left unobserved in the task.
@@ -48,7 +49,6 @@ namespace Dalbevo.Base.Droid.Plugins
             {
                 try
                 {
-                    _isrunning = true;
                     await DoTheWorkAsync();
                 }
                 catch (Android.OS.OperationCanceledException)

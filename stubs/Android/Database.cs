@@ -11,7 +11,6 @@ namespace Android.Database
     public interface ICursor : IDisposable
     {
         bool IsClosed { get; }
-        int Count { get; }
         bool MoveToFirst();
         bool MoveToNext();
         int GetColumnIndex(string columnName);
@@ -35,7 +34,6 @@ namespace Android.Database
         }
 
         public bool IsClosed { get; private set; }
-        public int Count => _rows.Count;
         public bool MoveToFirst() => (_position = 0) < _rows.Count;
         public bool MoveToNext() => ++_position < _rows.Count;
         public int GetColumnIndex(string columnName) => Array.IndexOf(_columns, columnName);

@@ -12,7 +12,6 @@ namespace Xamarin.InAppBilling
     public static class ItemType
     {
         public const string Product = "inapp";
-        public const string Subscription = "subs";
     }
 
     public class Product

@@ -78,7 +78,7 @@ namespace Dalbevo.Tests
 
             File.Delete(small);
             var view = new ImageView(_activity);
-            MonoImageLoader.Instance.Load(small, view);
+            MainThread.Run(() => MonoImageLoader.Instance.Load(small, view));
             Assert.True(Pictures.WaitFor(() => view.ImageBitmap != null));
 
             File.SetLastWriteTime(cached[0], DateTime.Now.AddDays(-4));
@@ -94,7 +94,7 @@ namespace Dalbevo.Tests
             using (var server = new AlbumServer.AlbumServer(served))
             {
                 var view = new ImageView(_activity);
-                MonoImageLoader.Instance.Load(server.Address + "pictures/p.jpg", view);
+                MainThread.Run(() => MonoImageLoader.Instance.Load(server.Address + "pictures/p.jpg", view));
                 Assert.True(Pictures.WaitFor(() => view.ImageBitmap != null));
                 Assert.Equal(120, view.ImageBitmap.Width);
             }

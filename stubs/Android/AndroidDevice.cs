@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
@@ -54,5 +55,35 @@ namespace Android
         public static string AppDir(string name) => Dir("data", PackageName, name);
 
         public static string ExternalStorage => Dir("sdcard");
+    }
+
+    /// <summary>
+    /// The device's main thread: UI work holds its lock, and what UI code awaits comes back under
+    /// it, so UI code runs one piece at a time as on Android's main looper.
+    /// </summary>
+    public sealed class MainThread : SynchronizationContext
+    {
+        public static readonly MainThread Instance = new MainThread();
+
+        public override void Post(SendOrPostCallback d, object state) => ThreadPool.QueueUserWorkItem(_ => Run(() => d(state)));
+
+        public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
+
+        public static void Run(Action work)
+        {
+            lock (Instance)
+            {
+                var previous = Current;
+                SetSynchronizationContext(Instance);
+                try
+                {
+                    work();
+                }
+                finally
+                {
+                    SetSynchronizationContext(previous);
+                }
+            }
+        }
     }
 }

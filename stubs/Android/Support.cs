@@ -97,7 +97,7 @@ namespace Android.Support.V7.Widget
                     holder.AdapterPosition = position;
                     _attached.Add(holder);
                     AddView(holder.ItemView);
-                    _adapter.OnBindViewHolder(holder, position);
+                    MainThread.Run(() => _adapter.OnBindViewHolder(holder, position));
                     var offsets = new Rect();
                     foreach (var decoration in _decorations)
                         decoration.GetItemOffsets(offsets, holder.ItemView, this, new State());

@@ -12,7 +12,7 @@ namespace Dalbevo.Base
 
         public static object StartupValue { get; private set; }
 
-        public static PictureProcessor PictureProcessor { get; set; } = new PictureProcessor();
+        public static PictureProcessor PictureProcessor { get; } = new PictureProcessor();
 
         public static void SetStartupWay(StartupType way, object value = null)
         {

@@ -91,10 +91,7 @@ namespace Android.Database.Sqlite
 
         public ICursor RawQuery(string sql, string[] selectionArgs)
         {
-            var command = Command(sql);
-            for (var i = 0; selectionArgs != null && i < selectionArgs.Length; i++)
-                command.Parameters.AddWithValue("$" + (i + 1), selectionArgs[i]);
-            using (var reader = command.ExecuteReader())
+            using (var reader = Command(sql).ExecuteReader())
             {
                 var columns = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToArray();
                 var rows = new List<object[]>();

@@ -102,29 +102,37 @@ namespace Dalbevo.Tests
         }
 
         [Fact]
-        public void TapsAndLongPressesSelect()
+        public void TapsReportAndLongPressesSelect()
         {
-            Cell(0).PerformClick();
-            Assert.Equal(new[] { _items[0] }, _grid.SelectedItems);
-            Assert.Equal(ViewStates.Visible, Part<Android.Views.View>(0, Resource.Id.overlay).Visibility);
-            var active = Part<ImageView>(0, Resource.Id.checkbox).ImageBitmap;
-            Cell(0).PerformClick();
-            Assert.Empty(_grid.SelectedItems);
-            Assert.Equal(ViewStates.Invisible, Part<Android.Views.View>(0, Resource.Id.overlay).Visibility);
-            Assert.NotSame(active, Part<ImageView>(0, Resource.Id.checkbox).ImageBitmap);
-
-            Cell(1).PerformLongClick();
-            Assert.Equal(ViewMode.SelectMultiple, _grid.ViewMode);
-            Assert.Equal(new[] { _items[1] }, _grid.SelectedItems);
-            Assert.Same(active, Part<ImageView>(1, Resource.Id.checkbox).ImageBitmap);
-
             IGridContent picked = null;
             _grid.ItemSelected += (s, item) => picked = item;
-            _grid.ViewMode = ViewMode.SelectSingle;
-            Assert.Equal(ViewStates.Invisible, Part<ImageView>(2, Resource.Id.checkbox).Visibility);
-            Cell(2).PerformClick();
-            Assert.Same(_items[2], picked);
+            Android.Views.View Overlay(int i) => Part<Android.Views.View>(i, Resource.Id.overlay);
+            ImageView Checkbox(int i) => Part<ImageView>(i, Resource.Id.checkbox);
+            Cell(0).PerformClick();
+            Assert.Same(_items[0], picked);
+            Assert.Empty(_grid.SelectedItems);
+            Assert.Equal((ViewStates.Invisible, ViewStates.Invisible), (Checkbox(0).Visibility, Overlay(0).Visibility));
+
+            _grid.SelectedItems.Add(_items[5]);
+            picked = null;
+            Cell(1).PerformLongClick();
+            Assert.Equal(ViewMode.Select, _grid.ViewMode);
             Assert.Equal(new[] { _items[1] }, _grid.SelectedItems);
+            Assert.Equal(ViewStates.Visible, Checkbox(2).Visibility);
+            var active = Checkbox(1).ImageBitmap;
+            Cell(2).PerformClick();
+            Cell(1).PerformClick();
+            Assert.Equal(new[] { _items[2] }, _grid.SelectedItems);
+            Assert.Same(active, Checkbox(2).ImageBitmap);
+            Assert.NotSame(active, Checkbox(1).ImageBitmap);
+            Assert.Equal((ViewStates.Visible, ViewStates.Invisible), (Overlay(2).Visibility, Overlay(1).Visibility));
+            Assert.Null(picked);
+
+            _grid.ViewMode = ViewMode.View;
+            Assert.Equal(ViewStates.Invisible, Checkbox(2).Visibility);
+            Cell(3).PerformClick();
+            Assert.Same(_items[3], picked);
+            Assert.Equal(new[] { _items[2] }, _grid.SelectedItems);
         }
 
         [Fact]

@@ -10,8 +10,8 @@ namespace MonoGridView.Base
     {
         View,
         Select,
-        SelectSingle,
-        SelectMultiple
+        SelectSingle = View,
+        SelectMultiple = Select
     }
 
 	/// <summary>

@@ -1,5 +1,6 @@
-// Shows the image files of a folder in a 3-column ImageGridView on the Android stand-in, taps two
-// cells, and prints the selection and the size of each thumbnail loaded.
+// Shows the image files of a folder in a 3-column ImageGridView on the Android stand-in, taps a cell
+// and prints the picture reported, long-presses a cell and taps another and prints the selection,
+// then prints the size of each thumbnail loaded.
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -26,8 +27,13 @@ var renderer = (GridViewRenderer)Platform.CreateRendererWithContext(grid, activi
 renderer.Layout(0, 0, 1080, 1920);
 Console.WriteLine($"{grid.ItemsSource.Count} pictures, {renderer.Grid.ChildCount} cells of {renderer.SquareSize} px shown");
 
-for (var i = 0; i < Math.Min(2, renderer.Grid.ChildCount); i++)
-    renderer.Grid.GetChildAt(i).PerformClick();
+grid.ItemSelected += (sender, picture) => Console.WriteLine("opened: " + Path.GetFileName(picture.Filepath));
+if (renderer.Grid.ChildCount > 1)
+{
+    renderer.Grid.GetChildAt(0).PerformClick();
+    renderer.Grid.GetChildAt(0).PerformLongClick();
+    renderer.Grid.GetChildAt(1).PerformClick();
+}
 Console.WriteLine("selected: " + string.Join(", ", grid.SelectedItems.Select(p => Path.GetFileName(p.Filepath))));
 
 var images = Enumerable.Range(0, renderer.Grid.ChildCount).Select(i => renderer.Grid.GetChildAt(i).FindViewById<ImageView>(Resource.Id.image)).ToList();

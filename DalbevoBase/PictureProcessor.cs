@@ -26,7 +26,8 @@ namespace Dalbevo.Base
         public List<PhoneImageItem> UploadQueue { get; } = new List<PhoneImageItem>();
 
         /// <summary>
-        /// Runs the agent over the pictures taken in its time window; gives the count it proposes.
+        /// Runs the agent over the pictures taken in its time window; gives the count it proposes,
+        /// and tells the user of a proposal by a device notification that opens the agent review.
         /// </summary>
         public Task<int> StartCollectAsync()
         {
@@ -35,7 +36,16 @@ namespace Dalbevo.Base
                 adm => FileSystem.Current.Save(adm, AgentConstants.DataFileName),
                 (from, to) => AsyncInline.Run(() => LocalMediaLibrary.Current.GetAllPicturesAsync())
                     .Where(p => p.Date >= from && p.Date <= to).ToArray());
-            return Task.Run(() => worker.DiscoverNewImages());
+            return Task.Run(() =>
+            {
+                var count = worker.DiscoverNewImages();
+                if (count > 0)
+                {
+                    worker.GetNotificationValues(count, out var title, out var content);
+                    NotificationService.Current.ShowDeviceNotification(title, content, "/devicenotification?agentnewimages=true");
+                }
+                return count;
+            });
         }
 
         /// <summary>

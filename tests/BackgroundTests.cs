@@ -7,8 +7,10 @@ using Android;
 using Dalbevo.Base;
 using Dalbevo.Base.Droid.Plugins;
 using Dalbevo.Base.Infrastructure.Plugins;
+using Dalbevo.Base.Localization;
 using Dalbevo.Base.Shared;
 using Dalbevo.Base.Shared.BgAgent;
+using Dalbevo.Base.Statics;
 using Mindscape.Raygun4Net;
 using Xamarin.Forms;
 using Xunit;
@@ -39,7 +41,16 @@ namespace Dalbevo.Tests
             TakePictures(12);
             Pictures.Jpeg(Path.Combine(_device, "sdcard", "DCIM", "Camera", "old.jpg"), 16, 12, taken: DateTime.Now.AddHours(-11));
             _helper.Collect(_cts.Token);
-            Assert.True(Pictures.WaitFor(() => FileSystem.Current.IsFileThere(AgentConstants.DataFileName)));
+            Assert.True(Pictures.WaitFor(() => AndroidDevice.Notifications.Count == 1));
+            var shown = AndroidDevice.Notifications.Values.Single();
+            Assert.Contains((shown.Title, shown.Text), new[]
+            {
+                (string.Format(Localizations.Agent_DiscoverTitle, 12), Localizations.Agent_DiscoverContent),
+                (Localizations.Agent_DiscoverTitle_2, string.Format(Localizations.Agent_DiscoverContent_2, 12)),
+                (Localizations.Agent_DiscoverTitle_3, Localizations.Agent_DiscoverContent_3),
+            });
+            shown.ContentIntent.Send();
+            Assert.Equal(StartupType.AgentReviewWay, App.StartupWay);
             var state = State();
             Assert.Equal(12, state.MatchingImages.Length);
             Assert.DoesNotContain(state.MatchingImages, p => p.Filepath.EndsWith("old.jpg"));
@@ -47,6 +58,7 @@ namespace Dalbevo.Tests
 
             Assert.Equal(0, await App.PictureProcessor.StartCollectAsync());
             Assert.Equal(state.LastNotification, State().LastNotification);
+            Assert.Same(shown, AndroidDevice.Notifications.Values.Single());
 
             Assert.Contains(typeof(CollectService), AndroidDevice.Services.Keys);
             _cts.Cancel();
@@ -60,6 +72,7 @@ namespace Dalbevo.Tests
             _helper.Collect(_cts.Token);
             Assert.True(Pictures.WaitFor(() => FileSystem.Current.IsFileThere(AgentConstants.DataFileName)));
             Assert.Equal((null, null), (State().MatchingImages, State().LastNotification));
+            Assert.Empty(AndroidDevice.Notifications);
         }
 
         [Fact]

@@ -15,6 +15,7 @@ using MonoGridView.Base.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
+using Resource = MonoGridView.Base.Droid.Resource;
 
 namespace Dalbevo.Tests
 {

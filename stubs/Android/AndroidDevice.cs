@@ -1,6 +1,7 @@
 // Stand-in of an Android device: the folder that holds its storage, the app's manifest and what
-// the system was asked to do (broadcasts, started activities, running services).
+// the system was asked to do (broadcasts, started activities, running services, notifications).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -26,6 +27,7 @@ namespace Android
                 _root = value;
                 _application = null;
                 Services.Clear();
+                Notifications.Clear();
                 // A new device comes with the Google services package installed.
                 if (!Directory.Exists(Path.Combine(value, "packages")))
                     Directory.CreateDirectory(Path.Combine(value, "packages", "com.google.android.gsf"));
@@ -38,6 +40,8 @@ namespace Android
         public static readonly List<Intent> Broadcasts = new List<Intent>();
         public static readonly List<Intent> StartedActivities = new List<Intent>();
         public static readonly Dictionary<Type, Service> Services = new Dictionary<Type, Service>();
+        /// <summary>The notifications shown, by id.</summary>
+        public static readonly ConcurrentDictionary<int, Notification> Notifications = new ConcurrentDictionary<int, Notification>();
 
         public static Application Application => _application ?? (_application = new Application());
 
@@ -55,6 +59,15 @@ namespace Android
         public static string AppDir(string name) => Dir("data", PackageName, name);
 
         public static string ExternalStorage => Dir("sdcard");
+    }
+
+    /// <summary>The system's resources.</summary>
+    public static class Resource
+    {
+        public static class Drawable
+        {
+            public const int IcDialogInfo = 17301659;
+        }
     }
 
     /// <summary>

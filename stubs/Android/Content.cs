@@ -58,6 +58,8 @@ namespace Android.Content
         public void SendBroadcast(Intent intent) => AndroidDevice.Broadcasts.Add(intent);
 
         public void StartActivity(Intent intent) => AndroidDevice.StartedActivities.Add(intent);
+
+        public Java.Lang.Object GetSystemService(string name) => name == "notification" ? new NotificationManager() : null;
     }
 
     public class ContextWrapper : Context

@@ -107,6 +107,8 @@ namespace Dalbevo.Base.Infrastructure.Plugins
         /// <summary>The current push handle.</summary>
         string GetPnsHandle();
         void ClearNotifications(object value = null);
+        /// <summary>Shows a notification on the device; a tap opens the app with link as its data.</summary>
+        void ShowDeviceNotification(string title, string text, string link);
     }
 
     public interface IStoreManager

@@ -12,6 +12,9 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService
     public class AndroidNotificationService : INotificationService
 
     {
+        /// <summary>A newer device notification replaces the one shown before.</summary>
+        private const int DeviceNotificationId = 1;
+
         /// <summary>
         /// Created on first use with a Context, then reused whatever context later calls pass.
         /// </summary>
@@ -84,6 +87,23 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService
         public void ClearNotifications(object value = null)
         {
             GetDbHelper(value).RemoveAll();
+        }
+
+        /// <inheritdoc />
+        public void ShowDeviceNotification(string title, string text, string link)
+        {
+            var intent = new Intent(CurrentActivity, CurrentActivity.GetType()).SetData(Android.Net.Uri.Parse(link));
+            var notification = new Notification.Builder(CurrentActivity)
+                .SetContentTitle(title)
+                .SetContentText(text)
+                .SetSmallIcon(Android.Resource.Drawable.IcDialogInfo)
+                .SetAutoCancel(true)
+                .SetContentIntent(PendingIntent.GetActivity(CurrentActivity, 0, intent, PendingIntentFlags.UpdateCurrent))
+                .Build();
+            // The name is Context.NotificationService's value; the stand-in leaves that constant out,
+            // as it would hide the NotificationService plugin in MainActivityBase.
+            var manager = (NotificationManager)CurrentActivity.GetSystemService("notification");
+            manager.Notify(DeviceNotificationId, notification);
         }
 
         /// <summary>

@@ -60,6 +60,9 @@ namespace Dalbevo.Tests
             _files.EnsureFolderIsThere("albums/zoo");
             _files.EnsureFolderIsThere("albums/park");
             _files.Save("albums/zoo/a.jpg", new byte[] { 1 });
+            _files.EnsureFolderIsThere("albums/zoo/sub1");
+            _files.EnsureFolderIsThere("albums/zoo/sub2");
+            _files.Save("albums/zoo/sub1/deep.txt", "deep");
             Assert.Equal(new[] { "park", "zoo" }, _files.GetDirectories("albums").OrderBy(d => d));
             Assert.Empty(_files.GetDirectories("none"));
             Assert.Equal(new[] { _files.GetAbsolutePath("albums/zoo/a.jpg") }, _files.GetFiles("albums/zoo"));

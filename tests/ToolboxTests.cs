@@ -46,8 +46,10 @@ namespace Dalbevo.Tests
             {
                 CultureInfo.CurrentUICulture = new CultureInfo("de-CH");
                 Assert.Equal("de_CH", _tools.GetCultureCode());
+                Assert.Equal("de", _tools.GetCultureCode(true));
                 CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
                 Assert.Equal("en_US", _tools.GetCultureCode());
+                Assert.Equal("en", _tools.GetCultureCode(true));
             }
             finally
             {

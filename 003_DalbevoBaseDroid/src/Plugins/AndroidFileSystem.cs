@@ -177,8 +177,12 @@ namespace Dalbevo.Base.Droid.Plugins
                 }
             }
 
-            // Subfolders are not removed first, so a folder that has any throws here because the
-            // delete is non-recursive.
+            // Subfolders and their content go first, so the non-recursive delete finds the folder empty.
+            foreach (var folder in GetDirectories(path))
+            {
+                RemoveFolderAndContent(CombinePath(path, folder));
+            }
+
             RemoveFolder(path);
         }
 

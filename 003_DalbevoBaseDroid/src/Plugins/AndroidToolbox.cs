@@ -101,22 +101,22 @@ namespace Dalbevo.Base.Droid.Plugins
             {
                 string text = System.Globalization.CultureInfo.CurrentUICulture.Name; // en-US
 
-                // An empty name (invariant culture) falls back to "en_US".
+                // An empty name (invariant culture) falls back to "en_US", or "en" for the language.
                 if (string.IsNullOrEmpty(text))
                 {
-                    return "en_US";
+                    return getlanguage ? "en" : "en_US";
                 }
 
                 // Hyphens become underscores, so "de-CH" gives "de_CH"; a name without a hyphen,
-                // such as "de", passes through unchanged.
+                // such as "de", passes through unchanged. getlanguage keeps the part before the first.
                 text = text.Contains("-") ? text.Replace('-', '_') : text;
-                return text;
+                return getlanguage ? text.Split('_')[0] : text;
             }
             catch (Exception)
             {
             }
 
-            return "en_US";
+            return getlanguage ? "en" : "en_US";
         }
 
         /// <inheritdoc />

@@ -27,6 +27,15 @@ var renderer = (GridViewRenderer)Platform.CreateRendererWithContext(grid, activi
 renderer.Layout(0, 0, 1080, 1920);
 Console.WriteLine($"{grid.ItemsSource.Count} pictures, {renderer.Grid.ChildCount} cells of {renderer.SquareSize} px shown");
 
+// The user looks at the thumbnails before pressing; a press rebinds the cells, which loads them again.
+var images = Enumerable.Range(0, renderer.Grid.ChildCount).Select(i => renderer.Grid.GetChildAt(i).FindViewById<ImageView>(Resource.Id.image)).ToList();
+void WaitForThumbnails()
+{
+    for (var wait = 0; wait < 100 && images.Any(v => v.ImageBitmap == null); wait++)
+        Thread.Sleep(100);
+}
+WaitForThumbnails();
+
 grid.ItemSelected += (sender, picture) => Console.WriteLine("opened: " + Path.GetFileName(picture.Filepath));
 if (renderer.Grid.ChildCount > 1)
 {
@@ -36,9 +45,7 @@ if (renderer.Grid.ChildCount > 1)
 }
 Console.WriteLine("selected: " + string.Join(", ", grid.SelectedItems.Select(p => Path.GetFileName(p.Filepath))));
 
-var images = Enumerable.Range(0, renderer.Grid.ChildCount).Select(i => renderer.Grid.GetChildAt(i).FindViewById<ImageView>(Resource.Id.image)).ToList();
-for (var wait = 0; wait < 100 && images.Any(v => v.ImageBitmap == null); wait++)
-    Thread.Sleep(100);
+WaitForThumbnails();
 foreach (var view in images)
     Console.WriteLine($"{Path.GetFileName((string)view.Tag)}: " + (view.ImageBitmap == null ? "no thumbnail" : $"{view.ImageBitmap.Width} x {view.ImageBitmap.Height}"));
 return 0;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using MonoGridView.Base;
@@ -73,16 +74,17 @@ namespace Dalbevo.Tests
             set[1] = "a";
             Assert.Equal(new[] { "a", "b" }, set);
 
-            var events = 0;
-            set.CollectionChanged += (s, e) => events++;
+            var events = new List<NotifyCollectionChangedAction>();
+            set.CollectionChanged += (s, e) => events.Add(e.Action);
             set.AddRange(new[] { "b", "c", "d" });
             Assert.Equal(new[] { "a", "b", "c", "d" }, set);
             set.RemoveRange(new[] { "a", "x", "d" });
             Assert.Equal(new[] { "b", "c" }, set);
-            Assert.Equal(2, events);
+            Assert.Equal(2, events.Count);
 
             set.Reset(new[] { "z" });
             Assert.Equal(new[] { "z" }, set);
+            Assert.Equal(NotifyCollectionChangedAction.Reset, events[2]);
         }
     }
 }

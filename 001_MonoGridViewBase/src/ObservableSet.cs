@@ -83,8 +83,8 @@ namespace MonoGridView.Base
 
         public void Reset(IEnumerable<T> range)
         {
-            // Clearing Items raises no events; only the notifications from AddRange follow.
-            Items.Clear();
+            // Clear raises a Reset event; the notifications from AddRange follow.
+            Clear();
             AddRange(range);
         }
 

@@ -92,14 +92,23 @@ namespace Dalbevo.Tests
         {
             var served = Path.Combine(_device, "served");
             Pictures.Jpeg(Path.Combine(served, "p.jpg"), 120, 80);
+            string address;
             using (var server = new AlbumServer.AlbumServer(served))
             {
+                address = server.Address;
                 var view = new ImageView(_activity);
                 MainThread.Run(() => MonoImageLoader.Instance.Load(server.Address + "pictures/p.jpg", view));
                 Assert.True(Pictures.WaitFor(() => view.ImageBitmap != null));
                 Assert.Equal(120, view.ImageBitmap.Width);
             }
             Assert.Single(Directory.GetFiles(Path.Combine(_device, "sdcard", "Android", "data", "com.dalbevo.app", "cache", "ImageLoader")));
+
+            var offline = new ImageView(_activity);
+            var again = new ImageView(_activity);
+            MainThread.Run(() => MonoImageLoader.Instance.Load(address + "pictures/q.jpg", offline));
+            MainThread.Run(() => MonoImageLoader.Instance.Load(address + "pictures/p.jpg", again));
+            Assert.True(Pictures.WaitFor(() => again.ImageBitmap != null));
+            Assert.Null(offline.ImageBitmap);
         }
 
         [Fact]
@@ -153,8 +162,12 @@ namespace Dalbevo.Tests
             Assert.Empty(_grid.SelectedItems);
             Assert.Equal("/none/2.jpg", Part<ImageView>(1, Resource.Id.image).Tag);
 
+            var stale = Cell(0);
             _items.Clear();
             Assert.Equal(0, _renderer.Grid.ChildCount);
+            stale.PerformClick();
+            stale.PerformLongClick();
+            Assert.Equal(ViewMode.View, _grid.ViewMode);
             _grid.ItemsSource = new ObservableCollection<IGridContent> { new PhoneImageItem { Filepath = "/none/other.jpg" } };
             Assert.Equal("/none/other.jpg", Part<ImageView>(0, Resource.Id.image).Tag);
         }

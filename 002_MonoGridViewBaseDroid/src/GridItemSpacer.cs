@@ -22,6 +22,7 @@ namespace MonoGridView.Base.Droid
         public override void GetItemOffsets(Rect outRect, View view, RecyclerView parent, RecyclerView.State state)
         {
             var column = parent.GetChildAdapterPosition(view) % _columns; // item column
+            if (column < 0) return; // a view being removed has no adapter position
             // Example: 3 columns with 30 px spacing gives left/right of 0/20, 10/10, 20/0, so each
             // gap between cells is 30.
             outRect.Left = column * _spacing / _columns;

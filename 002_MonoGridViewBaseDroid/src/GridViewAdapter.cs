@@ -140,9 +140,9 @@ namespace MonoGridView.Base.Droid
 
         private void OnCellClicked(GridViewHolder viewHolder)
         {
-            // AdapterPosition can be -1 while the layout is pending, and the index below does not
-            // check for it.
+            // AdapterPosition is -1 while the layout is pending, and the tap is then ignored.
             var position = viewHolder.AdapterPosition;
+            if (position < 0) return;
             var listItem = _collection[position];
             var gridView = _renderer.Element;
             if (gridView == null) return;
@@ -174,6 +174,7 @@ namespace MonoGridView.Base.Droid
         private void OnCellLongClicked(GridViewHolder viewHolder)
         {
             var position = viewHolder.AdapterPosition;
+            if (position < 0) return;
             var listItem = _collection[position];
             var gridView = _renderer.Element;
             if (gridView == null) return;

@@ -41,11 +41,11 @@ namespace MonoGridView.Base.Droid
 
         private readonly SemaphoreSlim _syncLock = new SemaphoreSlim(NumberOfConcurrentLoaders);
 
-        private readonly Queue<ImageLoadingTask> _taskQueue;
+        private readonly List<ImageLoadingTask> _taskQueue;
         
         public MonoImageLoader()
         {
-            _taskQueue = new Queue<ImageLoadingTask>();
+            _taskQueue = new List<ImageLoadingTask>();
         }
 
         public async void Load(string imageUrl, ImageView imageView)
@@ -63,7 +63,7 @@ namespace MonoGridView.Base.Droid
             }
 
             var loadingTask = new ImageLoadingTask(imageUrl, imageView, CacheDuration);
-            _taskQueue.Enqueue(loadingTask);
+            _taskQueue.Add(loadingTask);
             // Waits here until one of NumberOfConcurrentLoaders slots is free.
             await _syncLock.WaitAsync();
             
@@ -78,8 +78,7 @@ namespace MonoGridView.Base.Droid
             }
             finally
             {
-                // Dequeue removes the oldest entry, not necessarily the task that just finished.
-                _taskQueue.Dequeue();
+                _taskQueue.Remove(loadingTask);
                 _syncLock.Release();
             }
         }
@@ -138,9 +137,8 @@ namespace MonoGridView.Base.Droid
         public async Task Run()
         {
             var cacheDirectoryPath = InitCacheDir();
-            // The cache file name is the URL string's hash, so two URLs with the same hash share
-            // one file.
-            var internalFilePath = ImageUrl.GetHashCode().ToString();
+            // The cache file name is the URL's SHA-256, the same in every run of the app.
+            var internalFilePath = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(ImageUrl)));
             var imageCachePath = System.IO.Path.Combine(cacheDirectoryPath, internalFilePath);
 
             var bitmap = await GetBitmapFromCache(imageCachePath);
@@ -171,9 +169,9 @@ namespace MonoGridView.Base.Droid
 
         public static string InitCacheDir()
         {
-            // External cache is preferred, with internal cache used when the external directory
-            // cannot be created.
-            var dir = System.IO.Path.Combine(Forms.Context.ExternalCacheDir.ToString(), "ImageLoader");
+            // External cache is preferred, with internal cache used when there is no external
+            // directory or it cannot be created.
+            var dir = System.IO.Path.Combine((Forms.Context.ExternalCacheDir ?? Forms.Context.CacheDir).ToString(), "ImageLoader");
             try
             {
                 Directory.CreateDirectory(dir);
@@ -205,7 +203,7 @@ namespace MonoGridView.Base.Droid
         {
             try
             {
-                var response = await Client.GetAsync(ImageUrl, _cancellationTokenSource.Token);
+                using var response = await Client.GetAsync(ImageUrl, _cancellationTokenSource.Token);
                 if (response.IsSuccessStatusCode)
                 {
                     using (var outStream = File.OpenWrite(imageCachePath))
@@ -220,6 +218,9 @@ namespace MonoGridView.Base.Droid
                 }
             }
             catch (System.Net.WebException)
+            {
+            }
+            catch (HttpRequestException)
             {
             }
             catch (OperationCanceledException)

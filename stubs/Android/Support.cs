@@ -73,6 +73,7 @@ namespace Android.Support.V7.Widget
         /// <summary>Recycles the bound holders, then binds the rows from the first row down while they fit.</summary>
         internal void LayoutChildren()
         {
+            _attached.ForEach(h => h.AdapterPosition = -1);
             _pool.AddRange(_attached);
             _attached.Clear();
             RemoveAllViews();

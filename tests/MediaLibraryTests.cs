@@ -34,6 +34,7 @@ namespace Dalbevo.Tests
             var all = await _library.GetAllPicturesAsync();
             Assert.Equal(new[] { (Path.Combine(_camera, "b.jpg"), _third), (Path.Combine(_zoo, "c.jpg"), _second), (Path.Combine(_camera, "a.jpg"), _first) }, all.Select(p => (p.Filepath, p.Date)));
             Assert.Equal(3, all.Select(p => p.LocalPhoneId).Where(id => id > 0).Distinct().Count());
+            Pictures.Jpeg(Path.Combine(AndroidDevice.ExternalStorage, "root.jpg"), 40, 30);
             Assert.Equal(3, (await _library.GetPicturesForAlbumAsync("camera;ZOO")).Count);
             Assert.Equal(new[] { "b.jpg", "a.jpg" }, (await _library.GetPicturesForAlbumAsync("CAMERA")).Select(p => Path.GetFileName(p.Filepath)));
             Assert.Equal(new[] { new KeyValuePair<string, int>("Camera", 2), new KeyValuePair<string, int>("Zoo", 1) }, (await _library.GetAlbumsAsync()).OrderBy(a => a.Key));

@@ -85,6 +85,10 @@ namespace Dalbevo.Tests
             new AndroidNotificationService().SaveNotification("t2", "m2", "/u2");
             var rows = new AndroidNotificationService().GetNotifications();
             Assert.Equal(new[] { ("t2", "m2", "/u2"), ("t1", "m1", "/u1") }, rows.Select(r => (r.Title, r.Message, r.Url)));
+            var activity = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = null;
+            Assert.Equal(2, new AndroidNotificationService().GetNotifications().Length);
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity = activity;
             new AndroidNotificationService().ClearNotifications();
             Assert.Empty(new AndroidNotificationService().GetNotifications());
         }

@@ -39,6 +39,7 @@ namespace Android.App
 
     public class Application : ContextWrapper
     {
+        public static Context Context => AndroidDevice.Application;
     }
 
     public class Activity : ContextWrapper

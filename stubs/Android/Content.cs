@@ -243,7 +243,7 @@ namespace Android.Content
                     { "_id", id },
                     { "_data", path },
                     { "datetaken", new DateTimeOffset(taken).ToUnixTimeMilliseconds() },
-                    { "bucket_display_name", Path.GetFileName(Path.GetDirectoryName(path)) }
+                    { "bucket_display_name", Path.GetDirectoryName(path) == root ? null : Path.GetFileName(Path.GetDirectoryName(path)) }
                 });
             }
             return rows;

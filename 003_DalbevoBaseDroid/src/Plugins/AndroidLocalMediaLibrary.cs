@@ -165,7 +165,7 @@ namespace Dalbevo.Base.Droid.Plugins
                         do
                         {
                             var bucket = cursor.GetString(bucketcolumn);
-                            if (albumslist.Contains(bucket.ToLower()))
+                            if (bucket != null && albumslist.Contains(bucket.ToLower()))
                             {
                                 var dateTaken = GetDateTimeValue(cursor.GetString(datetakencolumn));
                                 if (dateTaken != null)
@@ -330,7 +330,8 @@ namespace Dalbevo.Base.Droid.Plugins
                         {
                             var bucket = cursor.GetString(bucketcolumn);
                             // Counts images per bucket, e.g. three rows in "Camera" give
-                            // ("Camera", 3).
+                            // ("Camera", 3); images with no bucket are not counted.
+                            if (bucket == null) continue;
                             if (!(dict.ContainsKey(bucket)))
                             {
                                 dict.Add(bucket, 0);

@@ -208,6 +208,7 @@ namespace Dalbevo.Base.Droid.Plugins
                 return null;
             }
 
+            using (bitmap)
             using (var ms = new MemoryStream())
             {
                 // PNG is lossless, so the quality value has no effect here.
@@ -382,7 +383,9 @@ namespace Dalbevo.Base.Droid.Plugins
             using (Matrix matrix = new Matrix())
             {
                 matrix.PreRotate(rotationDegrees);
-                return Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                var rotated = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                bitmap.Dispose();
+                return rotated;
             }
         }
 

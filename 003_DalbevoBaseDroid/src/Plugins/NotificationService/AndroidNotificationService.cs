@@ -107,14 +107,14 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService
         }
 
         /// <summary>
-        /// value is used only when it is a Context and no helper exists yet; otherwise the cached
-        /// helper, or null, is returned.
+        /// value is used only when it is a Context and no helper exists yet; without one the current
+        /// activity, else the application, gives the context. The cached helper is returned.
         /// </summary>
         private GcmDatabaseHelper GetDbHelper(object context = null)
         {
             if (context == null)
             {
-                context = CurrentActivity;
+                context = CurrentActivity ?? Application.Context;
             }
 
             if (_dbhelper == null && context is Context)

@@ -75,6 +75,7 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService.DB
         public GcmNotificationRow[] GetAll()
         {
             List<GcmNotificationRow> notificationrows = new List<GcmNotificationRow>();
+            Android.Database.ICursor cursor = null;
 
             try
             {
@@ -84,7 +85,7 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService.DB
                 }
 
                 // Newest first, because AUTOINCREMENT IDs grow with each insert.
-                var cursor = WritableDatabase.RawQuery("SELECT  * FROM Notifications ORDER BY ID DESC", null);
+                cursor = WritableDatabase.RawQuery("SELECT  * FROM Notifications ORDER BY ID DESC", null);
                 // looping through all rows and adding to list
                 if (cursor.MoveToFirst())
                 {
@@ -101,6 +102,10 @@ namespace Dalbevo.Base.Droid.Plugins.NotificationService.DB
             catch (Exception ex)
             {
                 Tracer.Current.Report(ex, $"GcmDatabaseHelper.GetAll failed: {ex.Message}");
+            }
+            finally
+            {
+                cursor?.Close();
             }
 
             return notificationrows.ToArray();

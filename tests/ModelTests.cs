@@ -48,6 +48,7 @@ namespace Dalbevo.Tests
             var state = new PictureStateModel { IsGrayedOut = true, GrayedOutReason = "old", HasWatermark = true, WatermarkText = "Sample Park!" };
             Assert.Equal("0-1-1-12-0", state.CreateStateHash());
             Assert.Equal("0-0-0-0-0", new PictureStateModel().CreateStateHash());
+            Assert.Equal("0-0-1-0-0", new PictureStateModel { HasWatermark = true, WatermarkText = null }.CreateStateHash());
         }
 
         [Fact]

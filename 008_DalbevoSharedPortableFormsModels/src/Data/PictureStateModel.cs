@@ -68,13 +68,12 @@ namespace Dalbevo.SharedPortable.Forms.Models.Data
 		public string CreateStateHash()
 		{
 			// For example, grayed out with a 12-character watermark gives "0-1-1-12-0".
-			// WatermarkText must not be null here, which is why the constructor starts it as an
-			// empty string.
+			// A null WatermarkText, as server data may hold, counts as empty.
 			return string.Format ("{0}-{1}-{2}-{3}-{4}", new object[] {
 				this.IsExpired ? "1" : "0",
 				this.IsGrayedOut ? "1" : "0",
 				this.HasWatermark ? "1" : "0",
-				this.WatermarkText.Length,
+				this.WatermarkText?.Length ?? 0,
 				this.HasHighQualityDownload ? "1" : "0"
 			});
 		}

@@ -34,7 +34,7 @@ namespace MonoGridView.Base.Droid
         /// Both edges are rechecked on every scroll callback, but the element is notified only when
         /// a position actually changes.
         /// </summary>
-        public override void OnScrolled(int p0, int p1)
+        public override void OnScrolled(int dx, int dy)
         {
             UpdateTopCell();
             UpdateBottomCell();

@@ -22,7 +22,7 @@ namespace MonoGridView.Base.Droid
         /// </summary>
         private static bool _initialized;
         private static Bitmap _stateActive;
-        private static Bitmap _stateInavtive;
+        private static Bitmap _stateInactive;
 
         /// <summary>
         /// Whether the cell is selectable is read from the checkbox visibility, so the two always
@@ -51,7 +51,7 @@ namespace MonoGridView.Base.Droid
             // those bitmaps.
             if (_initialized) return;
             _stateActive = BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.CheckboxPhotoActive);
-            _stateInavtive = BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.CheckboxPhotoInactive);
+            _stateInactive = BitmapFactory.DecodeResource(context.Resources, Resource.Drawable.CheckboxPhotoInactive);
             _initialized = true;
         }
 
@@ -79,7 +79,7 @@ namespace MonoGridView.Base.Droid
         public void Unselect()
         {
             Overlay.Visibility = ViewStates.Invisible;
-            CheckBox.SetImageBitmap(_stateInavtive);
+            CheckBox.SetImageBitmap(_stateInactive);
         }
     }
 }

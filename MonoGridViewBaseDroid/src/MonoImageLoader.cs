@@ -57,9 +57,9 @@ namespace MonoGridView.Base.Droid
             
             //Cancel already running tasks
             var tasksOnView = _taskQueue.Where(t => t.ImageView == imageView).ToList();
-            foreach (var cp in tasksOnView)
+            foreach (var task in tasksOnView)
             {
-                cp.Cancel();
+                task.Cancel();
             }
 
             var loadingTask = new ImageLoadingTask(imageUrl, imageView, CacheDuration);
@@ -145,11 +145,11 @@ namespace MonoGridView.Base.Droid
 
             if (bitmap == null)
             {
-                Uri arandomURI;
+                Uri uri;
                 // Only absolute http or https URLs are downloaded. Anything else is treated as a
                 // local file path.
-                if (Uri.TryCreate(ImageUrl, UriKind.Absolute, out arandomURI)
-                    && (arandomURI.Scheme == Uri.UriSchemeHttp || arandomURI.Scheme == Uri.UriSchemeHttps))
+                if (Uri.TryCreate(ImageUrl, UriKind.Absolute, out uri)
+                    && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
                 {
                     bitmap = await 
                         LoadBitmapFromWeb(imageCachePath);

@@ -45,7 +45,7 @@ namespace Dalbevo.Base.Infrastructure.Plugins
         string GetAppVersion();
         string GetUniqueIdentifier();
         void DisableIdleMode(bool useridle = true, bool appidle = false);
-        void EnableIdleIdleMode();
+        void EnableIdleMode();
         void TerminateApplication();
         string GetCultureCode(bool getlanguage = false);
         Task<Dictionary<string, byte[]>> UnzipArchiveAsync(Stream zipstream);

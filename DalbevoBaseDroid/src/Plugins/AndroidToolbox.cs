@@ -85,7 +85,7 @@ namespace Dalbevo.Base.Droid.Plugins
         }
 
         /// <inheritdoc />
-        public void EnableIdleIdleMode()
+        public void EnableIdleMode()
         {
         }
 
@@ -195,13 +195,13 @@ namespace Dalbevo.Base.Droid.Plugins
                 PureBarcode = true
             };
 
-            var barcodeWritter = new BarcodeWriter
+            var barcodeWriter = new BarcodeWriter
             {
                 Format = global::ZXing.BarcodeFormat.QR_CODE,
                 Options = barcodeOptions
             };
 
-            var bitmap = barcodeWritter.Write(content);
+            var bitmap = barcodeWriter.Write(content);
 
             if (bitmap == null)
             {
@@ -240,10 +240,10 @@ namespace Dalbevo.Base.Droid.Plugins
                 {
                     // Rotation uses filepath, not imagedata, so the path must point to the same
                     // photo.
-                    Bitmap croppedimage = DroidImageTools.RotateBitmap(bitmap, filepath);
+                    Bitmap rotatedimage = DroidImageTools.RotateBitmap(bitmap, filepath);
                     using (var stream = new System.IO.MemoryStream())
                     {
-                        croppedimage.Compress(Bitmap.CompressFormat.Jpeg, quality, stream);
+                        rotatedimage.Compress(Bitmap.CompressFormat.Jpeg, quality, stream);
                         imagedata = stream.ToArray();
                     }
                 }

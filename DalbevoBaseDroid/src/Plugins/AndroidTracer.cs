@@ -16,7 +16,7 @@ namespace Dalbevo.Base.Droid.Plugins
         {
             RaygunClient.Attach("RAYGUN_API_KEY_PLACEHOLDER");         // raygunclient should be attached
             // Every outgoing report passes through this handler to get its tags.
-            RaygunClient.Current.SendingMessage += RayguOnSendingMessage;
+            RaygunClient.Current.SendingMessage += RaygunOnSendingMessage;
         }
 
         /// <inheritdoc />
@@ -39,7 +39,7 @@ namespace Dalbevo.Base.Droid.Plugins
 
         #region Methods
 
-        private void RayguOnSendingMessage(object sender, RaygunSendingMessageEventArgs args)
+        private void RaygunOnSendingMessage(object sender, RaygunSendingMessageEventArgs args)
         {
             try
             {

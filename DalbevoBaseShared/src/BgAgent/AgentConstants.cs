@@ -2,7 +2,7 @@ namespace Dalbevo.Base.Shared.BgAgent
 {
   public static class AgentConstants
   {
-    public const string MutextName = "PeWpBgAgent";
+    public const string MutexName = "PeWpBgAgent";
     public const string DataFileName = "BackgroundAgentData.ser";
     /// <summary>
     /// 168 hours is one week of quiet after an album is created.

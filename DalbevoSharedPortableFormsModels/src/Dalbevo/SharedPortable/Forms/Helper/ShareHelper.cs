@@ -26,7 +26,7 @@ namespace Dalbevo.SharedPortable.Forms.Helper
 
                 return pin;
             }
-            match = new Regex(GoolgeShortenerRegex).Match(url);
+            match = new Regex(GoogleShortenerRegex).Match(url);
             if (match.Success)
             {
                 var pin = match.Groups[1].Value;
@@ -50,6 +50,6 @@ namespace Dalbevo.SharedPortable.Forms.Helper
         /// </summary>
         public const string DalbevoShortenerRegex = "go/(.*)";
         /// http://gl/123abc
-        public const string GoolgeShortenerRegex = "gl/(.*)";
+        public const string GoogleShortenerRegex = "gl/(.*)";
     }
 }

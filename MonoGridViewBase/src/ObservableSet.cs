@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.ComponentModel;
 
@@ -56,7 +57,7 @@ namespace MonoGridView.Base
                 }
             }
             NotifySetUpdated();
-            OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, range));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, range));
         }
 
         public void RemoveRange(IEnumerable<T> range)
@@ -78,7 +79,7 @@ namespace MonoGridView.Base
                 }
             }
             NotifySetUpdated();
-			OnCollectionChanged(new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, range));
+			OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, range));
         }
 
         public void Reset(IEnumerable<T> range)

@@ -56,9 +56,7 @@ namespace MonoGridView.Base.Droid
         {
             if (_renderer.LayoutManager == null || _renderer.Adapter == null)
                 return;
-            // The cast assumes the renderer's layout manager is a grid, which derives from
-            // LinearLayoutManager.
-            var position = ((LinearLayoutManager)_renderer.LayoutManager).FindFirstVisibleItemPosition();
+            var position = _renderer.LayoutManager.FindFirstVisibleItemPosition();
             // -1 means nothing is visible, for example an empty list. Both -1 and an unchanged
             // position are skipped.
             if (position == -1 || position == TopCell)
@@ -73,7 +71,7 @@ namespace MonoGridView.Base.Droid
         {
             if (_renderer.LayoutManager == null || _renderer.Adapter == null)
                 return;
-            var position = ((LinearLayoutManager)_renderer.LayoutManager).FindLastVisibleItemPosition();
+            var position = _renderer.LayoutManager.FindLastVisibleItemPosition();
             if (position == -1 || position == BottomCell)
                 return;
 

@@ -62,7 +62,7 @@ namespace MonoGridView.Base.Droid
             if (observable == null)
                 return;
 
-            observable.CollectionChanged -= new NotifyCollectionChangedEventHandler(CollectionChanged);
+            observable.CollectionChanged -= CollectionChanged;
         }
 
         private void BindCollection()
@@ -71,7 +71,7 @@ namespace MonoGridView.Base.Droid
             if (observable == null)
                 return;
 
-            observable.CollectionChanged += new NotifyCollectionChangedEventHandler(CollectionChanged);
+            observable.CollectionChanged += CollectionChanged;
         }
 
         private void CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -79,8 +79,8 @@ namespace MonoGridView.Base.Droid
 
             // Splits the width left after the gaps evenly across columns. Example: width 1080, 3
             // columns, 10 spacing gives floor(1060 / 3) = 353.
-            SquareSize = (int)Math.Floor((double)((w - (Element.Columns - 1) * Element.Spacing)
-                                                  / (double)Element.Columns));
+            SquareSize = (int)Math.Floor((w - (Element.Columns - 1) * Element.Spacing)
+                                         / (double)Element.Columns);
 
             if (Grid == null)
                 return;
@@ -130,7 +130,7 @@ namespace MonoGridView.Base.Droid
 
         public void ScrollTo(int index, bool animated = true)
         {
-            ((LinearLayoutManager)LayoutManager).ScrollToPositionWithOffset(index, 0);
+            LayoutManager.ScrollToPositionWithOffset(index, 0);
         }
     }
 }

@@ -86,9 +86,9 @@ namespace Dalbevo.Base.Shared.BgAgent
       // Either gate alone blocks the check, e.g. an album made 100 hours ago is still inside the
       // 168-hour span.
       if (_adm.LastAlbumCreated != null)
-        if (_adm.LastAlbumCreated.Value.AddHours(Dalbevo.Base.Shared.BgAgent.AgentConstants.AlbumCreatedHourSpan) > DateTime.Now) return false;
+        if (_adm.LastAlbumCreated.Value.AddHours(AgentConstants.AlbumCreatedHourSpan) > DateTime.Now) return false;
       if (_adm.LastNotification != null)
-        if (_adm.LastNotification.Value.AddHours(Dalbevo.Base.Shared.BgAgent.AgentConstants.NotificationHourSpan) > DateTime.Now) return false;
+        if (_adm.LastNotification.Value.AddHours(AgentConstants.NotificationHourSpan) > DateTime.Now) return false;
 
       return true;
     }
@@ -96,10 +96,10 @@ namespace Dalbevo.Base.Shared.BgAgent
     private PhoneImageItem[] CollectNewLocalImages()
     {
       var now = DateTime.Now;
-      var min = now.AddHours(-Dalbevo.Base.Shared.BgAgent.AgentConstants.NewImagesHourSpan);
+      var min = now.AddHours(-AgentConstants.NewImagesHourSpan);
       var ret = _collectfunction(min, now);
       // Returns null below the minimum count, which tells the caller not to notify.
-      return ret.Length < Dalbevo.Base.Shared.BgAgent.AgentConstants.MinNumNewImages ? null : ret;
+      return ret.Length < AgentConstants.MinNumNewImages ? null : ret;
     }
   }
 }

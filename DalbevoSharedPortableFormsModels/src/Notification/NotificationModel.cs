@@ -30,11 +30,11 @@ namespace Dalbevo.SharedPortable.Forms.Models.Notification
 
 		public bool IsGroupMessage { get; set; }
 
-		public Dalbevo.SharedPortable.Forms.Models.Data.UserModel Sender { get; set; }
+		public UserModel Sender { get; set; }
 
-		public Dalbevo.SharedPortable.Forms.Models.Data.UserModel Receiver { get; set; }
+		public UserModel Receiver { get; set; }
 
-		public Dalbevo.SharedPortable.Forms.Models.Data.UserModel PrivateMessagePartner { get; set; }
+		public UserModel PrivateMessagePartner { get; set; }
 
 		[JsonIgnore]
 		public bool IsAuthUserMessage { get; set; }
@@ -68,7 +68,7 @@ namespace Dalbevo.SharedPortable.Forms.Models.Notification
 
 		public bool HasExtraValue(NotificationMessageExtraType type)
 		{
-			return this.MessageExtra != null && this.MessageExtra.Any((KeyValuePair<string, string> e) => e.Key.Equals(type.ToString(), StringComparison.OrdinalIgnoreCase));
+			return this.MessageExtra != null && this.MessageExtra.Any(e => e.Key.Equals(type.ToString(), StringComparison.OrdinalIgnoreCase));
 		}
 
 		public string GetExtraValue(NotificationMessageExtraType type)
@@ -77,7 +77,7 @@ namespace Dalbevo.SharedPortable.Forms.Models.Notification
 			{
 				return "";
 			}
-			return this.MessageExtra.First((KeyValuePair<string, string> e) => e.Key.Equals(type.ToString(), StringComparison.OrdinalIgnoreCase)).Value;
+			return this.MessageExtra.First(e => e.Key.Equals(type.ToString(), StringComparison.OrdinalIgnoreCase)).Value;
 		}
 	}
 }

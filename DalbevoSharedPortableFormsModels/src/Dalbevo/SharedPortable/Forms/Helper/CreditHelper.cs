@@ -39,7 +39,7 @@ namespace Dalbevo.SharedPortable.Forms.Helper
 			// Extracts the credit count from a product ID. For example, "credit_500" gives 500.
 			// The pattern is not anchored, so the first "credit_" followed by digits anywhere in
 			// the string is used.
-			Match m = new Regex(CreditHelper.StoreProductRegex).Match(productid);
+			Match m = new Regex(StoreProductRegex).Match(productid);
 			if(m.Groups.Count > 0)
 			{
 				int amountofcredits = 0;

@@ -45,7 +45,6 @@ namespace Dalbevo.Base.Shared
     /// </summary>
     public void Sanitize()
     {
-      var dummy = this.ObjectRevision;
       this.ObjectRevision = BaseObjectRevision;
     }
 

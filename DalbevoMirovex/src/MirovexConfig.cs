@@ -91,8 +91,7 @@ namespace Dalbevo.Mirovex
         {
             // Static entry point so platform code can read the sender ids before any config
             // instance or dependency container exists.
-            var config = new MirovexConfig ();
-            return config.AndroidPushSenderIds;
+            return new MirovexConfig ().AndroidPushSenderIds;
         }
 
     }

@@ -47,8 +47,7 @@ namespace Dalbevo.Public
         /// </summary>
         public static string[] GetAndroidPushSenderIds()
         {
-            var pc = new PublicConfig();
-            return pc.AndroidPushSenderIds;
+            return new PublicConfig().AndroidPushSenderIds;
         }
     }
 }

@@ -283,14 +283,12 @@ namespace Dalbevo.Base.Droid.Plugins
 
             try
             {
-                var result = await Task.Run(() =>
+                return await Task.Run(() =>
                 {
                     var json = Newtonsoft.Json.JsonConvert.SerializeObject(obj);
                     Save(filename, json);
                     return true;
                 });
-
-                return result;
             }
             catch (Exception ex)
             {

@@ -32,7 +32,7 @@ namespace Dalbevo.Base.Droid.Plugins
         {
             // Gets all pictures from the phone, do not load Images to get faster
 
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var phonepictures = new List<PhoneImageItem>();
 
@@ -100,8 +100,6 @@ namespace Dalbevo.Base.Droid.Plugins
 
                 return phonepictures;
             });
-
-            return result;
         }
 
         /// <summary>
@@ -111,7 +109,7 @@ namespace Dalbevo.Base.Droid.Plugins
         /// <returns></returns>
         public async Task<List<PhoneImageItem>> GetPicturesForAlbumAsync(string albumname, PictureDataType type = PictureDataType.MetadataOnly)
         {
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var phonepictures = new List<PhoneImageItem>();
 
@@ -196,8 +194,6 @@ namespace Dalbevo.Base.Droid.Plugins
 
                 return phonepictures;
             });
-
-            return result;
         }
 
         /// <summary>
@@ -206,7 +202,7 @@ namespace Dalbevo.Base.Droid.Plugins
         /// <param name="filepath"></param>
         public async Task<PhoneImageItem> FindPictureAsync(string filepath, PictureDataType type = PictureDataType.MetadataOnly)
         {
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 if (string.IsNullOrEmpty(filepath))
                 {
@@ -293,7 +289,6 @@ namespace Dalbevo.Base.Droid.Plugins
                 // exception is swallowed; the path is then tried as a content URI.
                 return FindPictureByUri(Uri.Parse(filepath), type);
             });
-            return result;
         }
 
         /// <summary>
@@ -301,7 +296,7 @@ namespace Dalbevo.Base.Droid.Plugins
         /// </summary>
         public async Task<List<KeyValuePair<string, int>>> GetAlbumsAsync()
         {
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 var dict = new Dictionary<string, int>();
 
@@ -349,7 +344,6 @@ namespace Dalbevo.Base.Droid.Plugins
 
                 return dict.ToList();
             });
-            return result;
         }
 
         /// <summary>
@@ -360,7 +354,7 @@ namespace Dalbevo.Base.Droid.Plugins
         /// <param name="albumname"></param>
         public async Task<PhoneImageItem> SavePictureAsync(string filename, Stream imagestream, string albumname)
         {
-            var result = await Task.Run(async () =>
+            return await Task.Run(async () =>
             {
                 FileOutputStream outstream = null;
                 try
@@ -437,8 +431,6 @@ namespace Dalbevo.Base.Droid.Plugins
 
                 return null;
             });
-
-            return result;
         }
 
         /// <summary>

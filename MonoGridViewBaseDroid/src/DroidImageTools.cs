@@ -54,13 +54,13 @@ namespace MonoGridView.Base.Droid
                 // including mirrored ones, returns the input unchanged.
                 switch (orientation)
                 {
-                    case 6:
+                    case (int)Orientation.Rotate90:
                         matrix.PostRotate(90);
                         break;
-                    case 3:
+                    case (int)Orientation.Rotate180:
                         matrix.PostRotate(180);
                         break;
-                    case 8:
+                    case (int)Orientation.Rotate270:
                         matrix.PostRotate(270);
                         break;
                     default:

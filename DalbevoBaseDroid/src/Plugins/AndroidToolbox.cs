@@ -39,8 +39,7 @@ namespace Dalbevo.Base.Droid.Plugins
             {
                 PackageInfo pinfo = CrossCurrentActivity.Current.Activity.PackageManager.GetPackageInfo(CrossCurrentActivity.Current.Activity.PackageName, 0);
                 // VersionName "2.1" with VersionCode 37 gives "2.1 (37)".
-                string text = $"{pinfo.VersionName} ({pinfo.VersionCode})";
-                return text;
+                return $"{pinfo.VersionName} ({pinfo.VersionCode})";
             }
             catch (Exception)
             {
@@ -75,8 +74,7 @@ namespace Dalbevo.Base.Droid.Plugins
 
             // Plain concatenation with no separator: serial "AB12" and Android ID "9f3c" give
             // "AB129f3c".
-            string uniqueId = serial + deviceId;
-            return uniqueId;
+            return serial + deviceId;
         }
 
         /// <inheritdoc />
@@ -294,9 +292,7 @@ namespace Dalbevo.Base.Droid.Plugins
             }
 
             MemoryStream stream = new MemoryStream();
-            Bitmap bitmap = null;
-
-            bitmap = LoadScaledBitmap(uri, newwidth);
+            Bitmap bitmap = LoadScaledBitmap(uri, newwidth);
 
             if (bitmap == null)
             {
@@ -374,7 +370,7 @@ namespace Dalbevo.Base.Droid.Plugins
             ExifInterface exif = new ExifInterface(realPath);
 
             // A missing orientation tag defaults to 1, which means no rotation.
-            int rotationDegrees = ExifToDegrees(exif.GetAttributeInt(ExifInterface.TagOrientation, 1));
+            int rotationDegrees = ExifToDegrees(exif.GetAttributeInt(ExifInterface.TagOrientation, (int)Orientation.Normal));
             if (rotationDegrees == 0)
             {
                 return bitmap;
@@ -409,11 +405,11 @@ namespace Dalbevo.Base.Droid.Plugins
             // so those images are not rotated.
             switch (exifOrientation)
             {
-                case 6:
+                case (int)Orientation.Rotate90:
                     return 90;
-                case 3:
+                case (int)Orientation.Rotate180:
                     return 180;
-                case 8:
+                case (int)Orientation.Rotate270:
                     return 270;
             }
 
